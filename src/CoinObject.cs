@@ -28,11 +28,11 @@ public class CoinObject: MonoBehaviour
 											Mathf.Lerp (transform.position.z, TargetPosition.z, 5f * Time.deltaTime));
 				} else {
 					transform.Translate (
-						Vector3.forward * CoinsZVelocity * Time.deltaTime);
+						Vector3.forward * CoinsZVelocity * Time.deltaTime, Space.World);
 				}
 			} else {
 				transform.Translate (
-						Vector3.forward * CoinsZVelocity * Time.deltaTime);
+						Vector3.forward * CoinsZVelocity * Time.deltaTime, Space.World);
 			}
 
 		

@@ -111,6 +111,7 @@ public class PlayerControls : MonoBehaviour {
 
 		currentPowerUp = PowerUp.None;		
 
+		Init();
 	}
 
 	public void Init()

@@ -1,0 +1,26 @@
+public enum NotificationType
+{
+	OnBadgeUpdate,
+	OnBoughtItem,
+	OnCoinDespawn,
+	OnCoinGet,
+	OnCoinSpawn,
+	OnEnemyDestroyed,
+	OnEnemyHitWater,
+	OnEnemyReceiveDamage,
+	OnFadeOutDone,
+	OnIntroDone,
+	OnNitroAccel,
+	OnPlayerDestroyed,
+	OnPowerUpDespawn,
+	OnPowerUpUsed,
+	OnPressedPlayAgain,
+	OnPressedReturnToMenu,
+	OnScoreLoaded,
+	OnScoreMultiplierChanged,
+	OnSpawnEnemy,
+	OnSpawnMultipleEnemies,
+	OnSpeedUp,
+	OnTouchedScreenAccel,
+	OnVideoShown
+}

@@ -1,0 +1,7 @@
+public enum PowerUp
+{
+	None,
+	Nitro,
+	Magnet,
+	DoubleScore
+}

@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The scripts share static state: the notification bus, the preferences, the engine's scene.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts with fresh preferences and reads what the app printed.</summary>
+public abstract class GameTest
+{
+	private readonly StringWriter output = new StringWriter();
+
+	protected GameTest()
+	{
+		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "game-tests", "prefs.txt");
+		PlayerPrefs.DeleteAll();
+		CoinObject.TargetPosition = Vector3.zero;
+		Console.SetOut(output);
+	}
+
+	protected string Output { get { return output.ToString(); } }
+
+	protected static SingletonPlayerPref Prefs { get { return SingletonPlayerPref.Instance; } }
+
+	protected static Host Scene(string scene, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+	{
+		Host host = new Host(platform);
+		host.Execute("load " + scene);
+		return host;
+	}
+}
