@@ -16,13 +16,19 @@ public class Host
 	// Notifications printed during the current command, with how often each was posted.
 	private static readonly Dictionary<string, int> posted = new Dictionary<string, int>();
 
+	// Set when a scene was built in the last frame, so that one more frame starts its scripts.
+	private static bool built;
+
 	public AppEventHandler App { get; private set; }
 
 	static Host()
 	{
 		foreach (NotificationType type in Enum.GetValues(typeof(NotificationType)))
 			NotificationCenter.defaultCenter.addListener(Print, type);
-		Engine.BuildScene = Scenes.Build;
+		Engine.BuildScene = scene => {
+			Scenes.Build(scene);
+			built = true;
+		};
 	}
 
 	public Host(RuntimePlatform platform)
@@ -41,6 +47,11 @@ public class Host
 	{
 		for (int frame = (int)Math.Round(seconds / Frame); frame > 0 && !Application.isQuitting; frame--)
 			Engine.Step(Frame);
+		if (built && !Application.isQuitting)
+		{
+			built = false;
+			Engine.Step(Frame);
+		}
 		Flush();
 	}
 

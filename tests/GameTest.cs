@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +24,19 @@ public abstract class GameTest
 	protected string Output { get { return output.ToString(); } }
 
 	protected static SingletonPlayerPref Prefs { get { return SingletonPlayerPref.Instance; } }
+
+	/// <summary>The notes of that type posted from now on.</summary>
+	protected static List<Notification> Posted(NotificationType type)
+	{
+		List<Notification> notes = new List<Notification>();
+		NotificationCenter.defaultCenter.addListener(notes.Add, type);
+		return notes;
+	}
+
+	protected static GameObject[] Active(string name)
+	{
+		return Engine.Live().Where(g => g.name == name && g.activeInHierarchy).ToArray();
+	}
 
 	protected static Host Scene(string scene, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
 	{
