@@ -33,8 +33,6 @@ public class Host
 
 	public Host(RuntimePlatform platform)
 	{
-		Engine.Reset();
-		UICamera.genericEventHandler = null;
 		Application.platform = platform;
 		Console.WriteLine("boot on " + platform);
 		GameObject boot = new GameObject("AppEventHandler");

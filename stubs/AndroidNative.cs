@@ -266,18 +266,18 @@ public class AndroidMessage
 
 public class AndroidNotificationManager : MonoBehaviour
 {
-	private int scheduled;
+	private readonly List<string> scheduled = new List<string>();
 
 	public void ScheduleLocalNotification(string title, string message, int seconds)
 	{
-		scheduled++;
-		Console.WriteLine("notification scheduled in " + seconds + " s: " + title + ": " + message);
+		scheduled.Add(title + ": " + message + ", in " + seconds + " s");
+		Console.WriteLine("notification scheduled: " + scheduled.Last());
 	}
 
 	public void CancelAllLocalNotifications()
 	{
-		Console.WriteLine("notifications cancelled: " + scheduled);
-		scheduled = 0;
+		Console.WriteLine("notifications cancelled: " + scheduled.Count);
+		scheduled.Clear();
 	}
 }
 

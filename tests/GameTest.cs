@@ -17,6 +17,8 @@ public abstract class GameTest
 	{
 		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "game-tests", "prefs.txt");
 		PlayerPrefs.DeleteAll();
+		Engine.Reset();
+		UICamera.genericEventHandler = null;
 		CoinObject.TargetPosition = Vector3.zero;
 		Console.SetOut(output);
 	}
