@@ -19,6 +19,8 @@ public abstract class GameTest
 		PlayerPrefs.DeleteAll();
 		Engine.Reset();
 		UICamera.genericEventHandler = null;
+		Screen.width = 640;
+		Screen.height = 1136;
 		CoinObject.TargetPosition = Vector3.zero;
 		Console.SetOut(output);
 	}
@@ -33,6 +35,11 @@ public abstract class GameTest
 		List<Notification> notes = new List<Notification>();
 		NotificationCenter.defaultCenter.addListener(notes.Add, type);
 		return notes;
+	}
+
+	protected static string Labels(params string[] names)
+	{
+		return string.Join(" ", names.Select(name => GameObject.Find(name).GetComponent<UILabel>().text));
 	}
 
 	protected static GameObject[] Active(string name)
