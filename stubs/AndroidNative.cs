@@ -34,7 +34,7 @@ namespace UnionAssets.FLE
 			{
 				EventHandlerFunction plain = listener.Value as EventHandlerFunction;
 				if (plain != null) plain();
-				else ((DataEventHandlerFunction)listener.Value)(new CEvent { name = eventName, data = data, dispatcher = this });
+				else ((DataEventHandlerFunction)listener.Value)(new CEvent { data = data, dispatcher = this });
 			}
 		}
 	}
@@ -42,7 +42,6 @@ namespace UnionAssets.FLE
 
 public class CEvent
 {
-	public string name;
 	public object data;
 	public EventDispatcher dispatcher;
 }
