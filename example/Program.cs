@@ -13,5 +13,6 @@ public static class Program
 		Host host = new Host(platform);
 		string line;
 		while ((line = Console.ReadLine()) != null && host.Execute(line)) { }
+		if (line == null) host.Execute("quit");
 	}
 }
