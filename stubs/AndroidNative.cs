@@ -69,8 +69,8 @@ public static class SA_Singleton<T> where T : Component, new()
 }
 
 public enum GPConnectionState { STATE_DISCONNECTED, STATE_CONNECTED }
-public enum GPBoardTimeSpan { TODAY, WEEK, ALL_TIME }
-public enum GPCollectionType { GLOBAL, FRIENDS }
+public enum GPBoardTimeSpan { ALL_TIME }
+public enum GPCollectionType { GLOBAL }
 
 /// <summary>Sign-in: the device's player signs in at once.</summary>
 public class GooglePlayConnection : EventDispatcher

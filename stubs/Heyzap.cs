@@ -6,9 +6,11 @@ public class HeyzapAds
 {
 	public const int FLAG_NO_OPTIONS = 0;
 
+	public delegate void AdDisplayListener(string state, string tag);
+
 	public static void start(string publisherId, int options) { }
 
-	internal static void Play(Action<string, string> listener, string kind, string tag, bool incentivized)
+	internal static void Play(AdDisplayListener listener, string kind, string tag, bool incentivized)
 	{
 		Console.WriteLine("ad: " + kind + " '" + tag + "' plays");
 		foreach (string state in new[] { "show", "audio_starting", "audio_finished", incentivized ? "incentivized_result_complete" : null, "hide" })
@@ -18,30 +20,20 @@ public class HeyzapAds
 
 public class HZInterstitialAd
 {
-	public delegate void AdDisplayListener(string state, string tag);
+	public static HeyzapAds.AdDisplayListener displayListener { get; private set; }
 
-	public static AdDisplayListener displayListener { get; private set; }
+	public static void setDisplayListener(HeyzapAds.AdDisplayListener listener) { displayListener = listener; }
 
-	public static void setDisplayListener(AdDisplayListener listener) { displayListener = listener; }
-
-	public static void show(string tag)
-	{
-		HeyzapAds.Play(displayListener == null ? null : new Action<string, string>(displayListener), "interstitial", tag, false);
-	}
+	public static void show(string tag) { HeyzapAds.Play(displayListener, "interstitial", tag, false); }
 }
 
 public class HZIncentivizedAd
 {
-	public delegate void AdDisplayListener(string state, string tag);
+	public static HeyzapAds.AdDisplayListener displayListener { get; private set; }
 
-	public static AdDisplayListener displayListener { get; private set; }
-
-	public static void setDisplayListener(AdDisplayListener listener) { displayListener = listener; }
+	public static void setDisplayListener(HeyzapAds.AdDisplayListener listener) { displayListener = listener; }
 
 	public static bool isAvailable(string tag) { return true; }
 
-	public static void show(string tag)
-	{
-		HeyzapAds.Play(displayListener == null ? null : new Action<string, string>(displayListener), "rewarded video", tag, true);
-	}
+	public static void show(string tag) { HeyzapAds.Play(displayListener, "rewarded video", tag, true); }
 }

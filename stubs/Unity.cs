@@ -13,7 +13,7 @@ namespace UnityEngine
 {
 	public enum KeyCode { Escape }
 	public enum Space { World, Self }
-	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, LinuxPlayer, IPhonePlayer, Android }
+	public enum RuntimePlatform { LinuxPlayer, IPhonePlayer, Android }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
@@ -350,7 +350,7 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float timeScale = 1f;
-		public const float fixedDeltaTime = 0.02f;
+		internal const float fixedDeltaTime = 0.02f;
 	}
 
 	public static class Input
@@ -447,8 +447,7 @@ namespace UnityEngine
 	{
 		public float duration = 1f;
 		public bool enableEmission = true;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
 	public class Texture2D : Object
@@ -490,11 +489,9 @@ namespace UnityEngine
 		public Vector3 velocity, angularVelocity;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public float mass = 1f;
-
 		public void AddForceAtPosition(Vector3 force, Vector3 position)
 		{
-			if (!isKinematic) velocity += force * Time.fixedDeltaTime / mass;
+			if (!isKinematic) velocity += force * Time.fixedDeltaTime;
 		}
 	}
 
@@ -502,10 +499,10 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
+		private const float nearClipPlane = 0.3f;
+		private const float farClipPlane = 1000f;
 
-		public static Camera[] allCameras { get { return Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Camera>()).ToArray(); } }
+		public static Camera[] allCameras { get { return Engine.Active<Camera>(); } }
 
 		private Vector3 HalfView(float depth)
 		{
@@ -640,9 +637,9 @@ namespace UnityEngine
 				Send(script, methodName, value);
 		}
 
-		private static List<MonoBehaviour> Running()
+		private static MonoBehaviour[] Running()
 		{
-			return Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(s => s.enabled).ToList();
+			return Active<MonoBehaviour>().Where(s => s.enabled).ToArray();
 		}
 
 		private static bool Runs(MonoBehaviour script)
@@ -762,7 +759,7 @@ namespace UnityEngine
 			if (target.transform.parent != null) target.transform.parent.children.Remove(target.transform);
 		}
 
-		private static IEnumerable<T> Active<T>() where T : Component
+		internal static T[] Active<T>() where T : Component
 		{
 			return Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 		}

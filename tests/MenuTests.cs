@@ -5,13 +5,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	private static Host Android(string scene)
-	{
-		Host host = new Host(RuntimePlatform.Android);
-		host.Execute("load " + scene);
-		return host;
-	}
-
 	[Fact]
 	public void TheSoundButtonFlipsTheOptionTheIconAndTheMuteAndTheOptionIsSaved()
 	{
@@ -41,7 +34,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void TheLeaderboardOpensAtOnceForASignedInPlayer()
 	{
-		Android("Configuration").Execute("tap LeaderboardButton");
+		Scene("Configuration", RuntimePlatform.Android).Execute("tap LeaderboardButton");
 		Assert.Contains("Google Play: leaderboard", Output);
 		Assert.DoesNotContain("dialog", Output);
 	}
@@ -50,7 +43,7 @@ public class MenuTests : GameTest
 	public void ASignedOutPlayerSignsInThroughTheDialogAndThenSeesTheBoard()
 	{
 		Prefs.PlayerConnectionAttemps = 3;
-		Host host = Android("Configuration");
+		Host host = Scene("Configuration", RuntimePlatform.Android);
 		host.Execute("tap LeaderboardButton");
 		Assert.Contains("dialog \"Leaderboard\"", Output);
 		Assert.DoesNotContain("Google Play: leaderboard", Output);
@@ -72,7 +65,7 @@ public class MenuTests : GameTest
 	public void TheShopShowsPacksBuyPricesAndTheBalanceAndABuyFailsUnpaid()
 	{
 		Prefs.Coins = 250;
-		Host host = Android("Coins");
+		Host host = Scene("Coins", RuntimePlatform.Android);
 		Assert.Equal("1500 3000 7500", Labels("QuantitySmallCoins", "QuantityMediumCoins", "QuantityBigCoins"));
 		Assert.Equal("BUY BUY BUY", Labels("PriceSmallCoins", "PriceMediumCoins", "PriceBigCoins"));
 		Assert.Equal("250", Labels("Coins"));
@@ -88,7 +81,7 @@ public class MenuTests : GameTest
 	public void ShopPricesComeFromTheStoreOnceItIsConnectedAndLoaded()
 	{
 		SA_Singleton<AndroidInAppPurchaseManager>.instance.OpenPaidStore("$0.99");
-		Android("Coins");
+		Scene("Coins", RuntimePlatform.Android);
 		Assert.Equal("$0.99 $0.99 $0.99", Labels("PriceSmallCoins", "PriceMediumCoins", "PriceBigCoins"));
 	}
 

@@ -158,7 +158,7 @@ public class PlatformTests : GameTest
 	public void TheInterstitialMutesTheSoundWhileItPlays()
 	{
 		new Host(RuntimePlatform.Android);
-		HZInterstitialAd.AdDisplayListener app = HZInterstitialAd.displayListener;
+		HeyzapAds.AdDisplayListener app = HZInterstitialAd.displayListener;
 		string heard = "";
 		HZInterstitialAd.setDisplayListener((state, tag) => {
 			app(state, tag);
