@@ -60,46 +60,54 @@ public class Host
 		if (words.Length == 0) return true;
 		string argument = words.Length > 1 ? words[1] : "";
 		float seconds = Frame;
-		switch (words[0])
+		try
 		{
-			case "load":
-				Application.LoadLevel(argument);
-				break;
-			case "wait":
-				seconds = Number(argument);
-				break;
-			case "tilt":
-				Input.acceleration = new Vector3(Number(argument), 0, 0);
-				break;
-			case "tap":
-				GameObject target = GameObject.Find(argument);
-				if (target == null && UICamera.genericEventHandler == null) Console.WriteLine("nothing named " + argument + " to tap");
-				else if (!UICamera.Click(target)) Console.WriteLine(argument + " is disabled");
-				break;
-			case "key":
-				Input.Release(KeyCode.Escape);
-				break;
-			case "answer":
-				GameObject dialog = GameObject.Find("AndroidDialog");
-				if (dialog == null) Console.WriteLine("no dialog is open");
-				else dialog.GetComponent<AndroidDialog>().Answer(argument == "yes" ? AndroidDialogResult.YES : AndroidDialogResult.NO);
-				break;
-			case "pause":
-			case "resume":
-				Engine.Broadcast("OnApplicationPause", words[0] == "pause");
-				break;
-			case "post":
-				Post(words);
-				break;
-			case "show":
-				Show(argument);
-				break;
-			case "quit":
-				Application.Quit();
-				break;
-			default:
-				Console.WriteLine("commands: load SCENE, wait SECONDS, tilt X, tap NAME, key escape, answer yes|no, pause, resume, post TYPE [true|false|NUMBER], show NAME, quit");
-				return true;
+			switch (words[0])
+			{
+				case "load":
+					Application.LoadLevel(argument);
+					break;
+				case "wait":
+					seconds = Number(argument);
+					break;
+				case "tilt":
+					Input.acceleration = new Vector3(Number(argument), 0, 0);
+					break;
+				case "tap":
+					GameObject target = GameObject.Find(argument);
+					if (target == null && UICamera.genericEventHandler == null) Console.WriteLine("nothing named " + argument + " to tap");
+					else if (!UICamera.Click(target)) Console.WriteLine(argument + " is disabled");
+					break;
+				case "key":
+					Input.Release(KeyCode.Escape);
+					break;
+				case "answer":
+					GameObject dialog = GameObject.Find("AndroidDialog");
+					if (dialog == null) Console.WriteLine("no dialog is open");
+					else dialog.GetComponent<AndroidDialog>().Answer(argument == "yes" ? AndroidDialogResult.YES : AndroidDialogResult.NO);
+					break;
+				case "pause":
+				case "resume":
+					Engine.Broadcast("OnApplicationPause", words[0] == "pause");
+					break;
+				case "post":
+					Post(words);
+					break;
+				case "show":
+					Show(argument);
+					break;
+				case "quit":
+					Application.Quit();
+					break;
+				default:
+					Console.WriteLine("commands: load SCENE, wait SECONDS, tilt X, tap NAME, key escape, answer yes|no, pause, resume, post TYPE [true|false|NUMBER|X Y Z], show NAME, quit");
+					return true;
+			}
+		}
+		catch (Exception e)
+		{
+			Console.WriteLine(line.Trim() + ": " + e.GetType().Name + ": " + e.Message);
+			return true;
 		}
 		Run(seconds);
 		if (Application.isQuitting) Console.WriteLine("app quit");
@@ -116,6 +124,7 @@ public class Host
 		NotificationType type = (NotificationType)Enum.Parse(typeof(NotificationType), words[1]);
 		bool flag;
 		if (words.Length < 3) NotificationCenter.defaultCenter.postNotification(new Notification(type));
+		else if (words.Length > 3) NotificationCenter.defaultCenter.postNotification(new Vector3Notification(type, new Vector3(Number(words[2]), Number(words[3]), Number(words[4]))));
 		else if (bool.TryParse(words[2], out flag)) NotificationCenter.defaultCenter.postNotification(new BoolNotification(type, flag));
 		else NotificationCenter.defaultCenter.postNotification(new FloatNotification(type, Number(words[2])));
 	}

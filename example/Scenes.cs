@@ -173,14 +173,20 @@ public static class Scenes
 			Make("Progress", Make(bar)).AddComponent<UISprite>();
 		Make("Double").AddComponent<UILabel>().text = "x2";
 
-		GameObject powerUp = Make("PowerUp", null, 3, -2, 300);
-		powerUp.AddComponent<AudioSource>();
-		powerUp.AddComponent<ParticleSystem>();
-		powerUp.AddComponent<BoxCollider>().isTrigger = true;
-		foreach (string mesh in new[] { "Nitro", "Magnet", "DoubleScore" })
-			Make(mesh, powerUp).AddComponent<Renderer>();
-		Make("Halo", powerUp).AddComponent<HaloParticle>();
-		powerUp.AddComponent<PowerUpObject>().type = PowerUp.Magnet;
+		// One power-up of each kind, off the plane's line, arriving 5, 15 and 25 s after the intro.
+		PowerUp[] kinds = { PowerUp.Magnet, PowerUp.Nitro, PowerUp.DoubleScore };
+		float[] columns = { 3, -3, 5 };
+		for (int i = 0; i < kinds.Length; i++)
+		{
+			GameObject powerUp = Make(kinds[i] + "PowerUp", null, columns[i], -2, 300 + 200 * i);
+			powerUp.AddComponent<AudioSource>();
+			powerUp.AddComponent<ParticleSystem>();
+			powerUp.AddComponent<BoxCollider>().isTrigger = true;
+			foreach (string mesh in new[] { "Nitro", "Magnet", "DoubleScore" })
+				Make(mesh, powerUp).AddComponent<Renderer>();
+			Make("Halo", powerUp).AddComponent<HaloParticle>();
+			powerUp.AddComponent<PowerUpObject>().type = kinds[i];
+		}
 
 		GameObject background = Make("Background");
 		background.AddComponent<UITexture>();

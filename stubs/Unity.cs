@@ -392,7 +392,7 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		/// <summary>The file that keeps the preferences from one run to the next.</summary>
-		public static string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SkyGame", "prefs.txt");
+		public static string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "SkyGame", "prefs.txt");
 		private static Dictionary<string, int> values;
 
 		private static Dictionary<string, int> Values

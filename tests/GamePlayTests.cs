@@ -16,8 +16,7 @@ public class GamePlayTests : GameTest
 
 	private void PickUp(PowerUp kind)
 	{
-		GameObject item = GameObject.Find("PowerUp");
-		item.GetComponent<PowerUpObject>().type = kind;
+		GameObject item = GameObject.Find(kind + "PowerUp");
 		NotificationCenter.defaultCenter.postNotification(new Notification(NotificationType.OnPowerUpUsed, item));
 		host.Run(Host.Frame);
 	}
@@ -81,6 +80,28 @@ public class GamePlayTests : GameTest
 		host.Execute("wait 8");
 		Assert.Equal(1, multiplier.Last().userInfo);
 		Assert.Null(GameObject.Find("Double"));
+	}
+
+	[Fact]
+	public void WithNitroAnEnemyMetIsShotDownWhileTheScreenIsHeldAndPassesOtherwise()
+	{
+		Play();
+		var shotDown = Posted(NotificationType.OnEnemyDestroyed);
+		var destroyed = Posted(NotificationType.OnPlayerDestroyed);
+		PickUp(PowerUp.Nitro);
+		host.Execute("post OnTouchedScreenAccel true");
+		GameObject rammed = EnemyAtThePlane();
+		Vector3 at = ((Vector3Notification)Assert.Single(shotDown)).varVector3;
+		Assert.Equal(new Vector3(0, -2, 0), new Vector3(at.x, at.y, 0));
+		Assert.Equal(at, Assert.Single(Active("EnemyExplosion(Clone)")).transform.position);
+		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+		Assert.False(rammed.rigidbody.isKinematic);
+
+		host.Execute("post OnTouchedScreenAccel false");
+		GameObject passing = EnemyAtThePlane();
+		Assert.Single(shotDown);
+		Assert.True(passing.rigidbody.isKinematic);
+		Assert.Empty(destroyed);
 	}
 
 	[Fact]
@@ -232,17 +253,18 @@ public class GamePlayTests : GameTest
 		Play();
 		var used = Posted(NotificationType.OnPowerUpUsed);
 		var despawn = Posted(NotificationType.OnPowerUpDespawn);
-		GameObject item = GameObject.Find("PowerUp");
+		GameObject item = GameObject.Find("MagnetPowerUp");
+		GameObject halo = item.transform.FindChild("Halo").gameObject;
 		Assert.Equal(new[] { "Magnet", "Halo" }, item.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.gameObject.name));
 		Assert.InRange(item.transform.position.z, 90, 100);
 		Assert.NotEqual(0, item.transform.rotation.y);
-		Assert.InRange(GameObject.Find("Halo").transform.localScale.x, 1.05f, 2);
+		Assert.InRange(halo.transform.localScale.x, 1.05f, 2);
 
 		player.transform.position = new Vector3(3, -2, 0);
 		item.transform.position = new Vector3(3, -2, 5);
 		host.Execute("wait 0.3");
 		Assert.Same(item, Assert.Single(used).userInfo);
-		Assert.Null(GameObject.Find("Halo"));
+		Assert.False(halo.activeSelf);
 		player.transform.position = Vector3.zero;
 		host.Execute("wait 1");
 		Assert.Single(despawn);
