@@ -411,11 +411,13 @@ public class PlayerControls : MonoBehaviour {
 
 	void UsePowerUp(Notification note)
 	{
-		// During the restart window the previous power-up is not reset first. The new one still
-		// replaces currentPowerUp.
-		if(!restartCar)
+		// The previous power-up is reset first. During the restart window the collider keeps
+		// its trigger, so the plane still passes through enemies.
+		bool wasTrigger = boxCollider.isTrigger;
+		DeactivateAllPowerUp();
+		if(restartCar)
 		{
-			DeactivateAllPowerUp();
+			boxCollider.isTrigger = wasTrigger;
 		}
 
 		// userInfo must be the picked-up GameObject carrying PowerUpObject, as

@@ -135,10 +135,15 @@ public class GamePlayTests : GameTest
 		EnemyAtThePlane();
 		Assert.Single(destroyed);
 
-		// A power-up picked up in the window does not end the one before.
+		// A power-up picked up in the window ends the one before.
+		var multiplier = Posted(NotificationType.OnScoreMultiplierChanged);
 		PickUp(PowerUp.Magnet);
 		PickUp(PowerUp.DoubleScore);
-		Assert.NotNull(GameObject.Find("MagnetBar"));
+		Assert.Null(GameObject.Find("MagnetBar"));
+		Assert.Equal(Vector3.zero, CoinObject.TargetPosition);
+		PickUp(PowerUp.Magnet);
+		Assert.Null(GameObject.Find("Double"));
+		Assert.Equal(1, multiplier.Last().userInfo);
 
 		host.Execute("wait 5.6");
 		Assert.True(player.collider.isTrigger);
