@@ -34,7 +34,7 @@ public class PlayerControls : MonoBehaviour {
 	bool planeDestroyed;
 	bool planeOnIntro;
 	bool planeBlinking;
-	bool restartCar;
+	bool restartPlane;
 
 	BoxCollider boxCollider;
 	Vector3Notification destroyMessage;
@@ -176,14 +176,14 @@ public class PlayerControls : MonoBehaviour {
 				
 				// After a restart, both this timer and the blink timer run INVULNERABLE_MAX_TIME
 				// (6 s), and both turn the collider back on.
-				if(restartCar)
+				if(restartPlane)
 				{
 					invulnerableTimer += Time.deltaTime;
 					if(invulnerableTimer >= INVULNERABLE_MAX_TIME)
 					{
 						invulnerableTimer = 0f;
 						boxCollider.enabled = true;
-						restartCar = false;
+						restartPlane = false;
 					}
 				}
 				
@@ -415,7 +415,7 @@ public class PlayerControls : MonoBehaviour {
 		// its trigger, so the plane still passes through enemies.
 		bool wasTrigger = boxCollider.isTrigger;
 		DeactivateAllPowerUp();
-		if(restartCar)
+		if(restartPlane)
 		{
 			boxCollider.isTrigger = wasTrigger;
 		}
@@ -454,7 +454,7 @@ public class PlayerControls : MonoBehaviour {
 		planeDestroyed = false;
 		gameObject.GetComponent<BoxCollider>().enabled = true; 
 		boxCollider.isTrigger = true;
-		restartCar = true;
+		restartPlane = true;
 		planeOnIntro = false;
 		transform.position = GamePlayPosition.position;
 		transform.rotation = GamePlayPosition.rotation;
