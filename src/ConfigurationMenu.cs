@@ -54,7 +54,7 @@ public class ConfigurationMenu : MonoBehaviour {
 		// Without a signed-in player, a dialog offers to log in instead of opening the
 		// leaderboard.
 		if(AppEventHandler.IsPlayerGameCenterAuthenticated()){
-			SA_Singleton<GooglePlayManager>.instance.ShowLeaderBoardById("YOUR_LEADERBOARD_ID");
+			SA_Singleton<GooglePlayManager>.instance.ShowLeaderBoardById(AppEventHandler.LeaderboardId);
 		} else {
 			AndroidDialog dialog = AndroidDialog.Create("Leaderboard", "You are not logged in Google Play to see the leaderboard. Do you want to login now?");
 			dialog.addEventListener("complete", OnDialogClose);
