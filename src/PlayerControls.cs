@@ -53,7 +53,6 @@ public class PlayerControls : MonoBehaviour {
 		blinkTime = 0;
 		planeDestroyed = false;
 		halfScreenWidth = Screen.width * 0.5f;
-		planeDestroyed = false;
 		planeOnIntro = true;
 		planeBlinking = false;
 		invencible = false;
